@@ -197,17 +197,14 @@ public class AdvFootstepSystem : MonoBehaviour
         int i;
         if (mapStrideToTextureGroups.Length > 0)
         {
-            // Band 0 is never tested as a match on its own, so speeds at or below band 0's
-            // maxStrideSpeed fall through to the last band.
-            for (i = 1; i < mapStrideToTextureGroups.Length; i++)
+            for (i = 0; i < mapStrideToTextureGroups.Length - 1; i++)
             {
-                if (mapStrideToTextureGroups[i - 1].maxStrideSpeed < curVelocity
-                    && curVelocity <= mapStrideToTextureGroups[i].maxStrideSpeed)
+                if (curVelocity <= mapStrideToTextureGroups[i].maxStrideSpeed)
                 {
                     break;
                 }
             }
-            strideIndex = i - 1;
+            strideIndex = i;
 		}
 
 		float difFromLast = (transform.position - footSoundController.lastPos).magnitude;
