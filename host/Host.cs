@@ -38,7 +38,6 @@ public static class Host
 	public static void Start(string[] args, TextWriter output)
 	{
 		Engine.Out = output;
-		walks = new List<Walk>();
 		UnityEngine.Random.seed = 1;
 		for (int i = 0; i < args.Length; i++) {
 			string value = i + 1 < args.Length ? args[i + 1] : string.Empty;

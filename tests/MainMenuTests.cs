@@ -51,6 +51,9 @@ public class MainMenuTests : Play, IDisposable
 		Do("send MainMenu GoToLast");
 		Assert.NotNull(GameObject.Find("StartScreen"));
 		Assert.Null(GameObject.Find("BackButton"));
+		// With no history left, back goes to the panel before the current one.
+		Do("send MainMenu GoToLast");
+		Assert.NotNull(GameObject.Find("Credits"));
 	}
 
 	[Fact]
