@@ -13,20 +13,14 @@ public struct Vector3
     public static Vector3 zero => new Vector3(0, 0, 0);
     public static Vector3 one => new Vector3(1, 1, 1);
     public static Vector3 up => new Vector3(0, 1, 0);
-    public static Vector3 down => new Vector3(0, -1, 0);
     public static Vector3 forward => new Vector3(0, 0, 1);
-    public static Vector3 back => new Vector3(0, 0, -1);
     public static Vector3 right => new Vector3(1, 0, 0);
-    public static Vector3 left => new Vector3(-1, 0, 0);
 
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => (float)Math.Sqrt(sqrMagnitude);
     public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
-    public void Normalize() => this = normalized;
 
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-    public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-    public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
     public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
@@ -137,12 +131,9 @@ public static class Mathf
 {
     public const float Infinity = float.PositiveInfinity;
 
-    public static float Abs(float f) => Math.Abs(f);
-    public static float Min(float a, float b) => Math.Min(a, b);
     public static float Max(float a, float b) => Math.Max(a, b);
     public static float Sqrt(float f) => (float)Math.Sqrt(f);
     public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
-    public static int Clamp(int value, int min, int max) => Math.Clamp(value, min, max);
     public static float Clamp01(float value) => Math.Clamp(value, 0f, 1f);
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     public static int CeilToInt(float f) => (int)Math.Ceiling(f);
