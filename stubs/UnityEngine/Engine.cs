@@ -146,8 +146,6 @@ public static class Engine
                 object v = i == 0 ? value : null;
                 if (v == null)
                     args[i] = ps[i].HasDefaultValue ? ps[i].DefaultValue : t.IsValueType ? Activator.CreateInstance(t) : null;
-                else if (t.IsEnum && !t.IsInstanceOfType(v))
-                    args[i] = v is string s ? Enum.Parse(t, s, true) : Enum.ToObject(t, v);
                 else if (!t.IsInstanceOfType(v) && v is IConvertible && typeof(IConvertible).IsAssignableFrom(t))
                     args[i] = Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
                 else
