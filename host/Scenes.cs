@@ -344,6 +344,7 @@ public static class Scenes
 		GameObject explosion = Obj("Explosion", barrel, 45, 0, 100);
 		explosion.AddComponent<ParticleSystem>();
 		explosion.AddComponent<AudioSource>().clip = Clip("Explosion", 2);
+		explosion.AddComponent<ExplosionEffect>();
 		Hit_Explode explode = barrel.AddComponent<Hit_Explode>();
 		explode.RootObject = barrel;
 		explode.explosion = explosion;

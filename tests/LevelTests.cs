@@ -149,9 +149,15 @@ public class LevelTests : Play
 		string shown = Do("shoot Barrel\nwait 0.1");
 		Assert.Contains("Particles: Explosion plays", shown);
 		Assert.Contains("Sound: Explosion plays Explosion at 1", shown);
+		Assert.Contains("Effect: Explosion explodes", shown);
 		Assert.True(boar.GetComponent<Enemy>().isDead);
 		Assert.Equal("5", Icon(2).text.text);
 		Assert.Null(GameObject.Find("Barrel"));
+		// At quality 0 the effect stays off.
+		Start();
+		shown = Do("send MainMenu GoToSettings\nslide QualitySlider 0\nsend GameManager OnValueChangeQuality\nsend MainMenu GoToLevel\nwait 2\nshoot Barrel\nwait 0.1");
+		Assert.Contains("Particles: Explosion plays", shown);
+		Assert.DoesNotContain("Effect:", shown);
 	}
 
 	[Fact]
