@@ -29,6 +29,7 @@ public static class Host
 		string line;
 		while ((line = input.ReadLine()) != null)
 			Execute(line);
+		PlayerPrefs.Save();
 		return 0;
 	}
 

@@ -202,13 +202,16 @@ public class MainMenuTests : Play, IDisposable
 	[Fact]
 	public void StartUpCountsThePlayRequestsStatisticsAndKeepsTheScreenAwake()
 	{
-		Start("--page", "https://games.example/play/index.html");
-		Do("wait 2.5");
-		Assert.Contains("WWW: POST https://www.studio.example/gactive/gat_data.php?game_id=19&domain=games.example", output.ToString());
-		Assert.Contains("ExternalCall: var css11", output.ToString());
+		string prefs = Path.Combine(dir, "prefs.txt");
+		string shown = Run(prefs, "wait 2.5\nsend MainMenu GoToSettings\nslide MusicSlider 0.4\nsend GameManager OnValueChangeMusic"
+			+ "\nsend MainMenu GoToLevel\nwait 1\nsend GameMenu GoToMenu\nwait 3", "--page", "https://games.example/play/index.html");
+		Assert.Contains("WWW: POST https://www.studio.example/gactive/gat_data.php?game_id=19&domain=games.example", shown);
+		Assert.Contains("ExternalCall: var css11", shown);
 		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
 		Assert.Equal(1, SaveManager.GetTimePlayed());
-		Do("send MainMenu GoToLevel\nwait 1\nsend GameMenu GoToMenu\nwait 3");
-		Assert.Equal(1, SaveManager.GetTimePlayed());
+		// The next run starts with what this one saved.
+		shown = Run(prefs, "wait 2.5");
+		Assert.Contains("Volume: Music 0.4", shown);
+		Assert.Equal(2, SaveManager.GetTimePlayed());
 	}
 }

@@ -22,6 +22,25 @@ public abstract class Play
 
 	protected void Start(params string[] args)
 	{
+		Reset();
+		Host.Start(args, output);
+	}
+
+	/// <summary>
+	/// A whole player run as the start makes it, its saved values kept in FILE: the commands are its
+	/// input. Returns what it printed.
+	/// </summary>
+	protected string Run(string file, string commands, params string[] args)
+	{
+		Reset();
+		PlayerPrefs.file = file;
+		int from = output.GetStringBuilder().Length;
+		Host.Run(args, new StringReader(commands), output);
+		return output.ToString().Substring(from);
+	}
+
+	static void Reset()
+	{
 		if (initial == null) {
 			initial = new Dictionary<FieldInfo, object>();
 			foreach (Assembly assembly in new[] { typeof(GameMenu).Assembly, typeof(Host).Assembly })
@@ -36,7 +55,6 @@ public abstract class Play
 		// Collections start empty; everything else gets its first value back.
 		foreach (KeyValuePair<FieldInfo, object> field in initial)
 			field.Key.SetValue(null, field.Value is IEnumerable && field.Value.GetType().IsGenericType ? Activator.CreateInstance(field.Value.GetType()) : field.Value);
-		Host.Start(args, output);
 	}
 
 	/// <summary>

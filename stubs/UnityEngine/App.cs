@@ -57,22 +57,48 @@ public static class Debug
     static string Text(object message) => message == null ? "Null" : Convert.ToString(message, CultureInfo.InvariantCulture);
 }
 
-// Kept in memory for the run.
+// Kept in memory for the run, and in a file when the start sets one, as Unity keeps them per user:
+// read the first time a value is asked for or set, written on Save and when the run ends.
+// Plain text, a line a key: type, key and value, split by tabs.
 public static class PlayerPrefs
 {
     static Dictionary<string, object> values = new Dictionary<string, object>();
+    internal static string file = null;
+    static bool loaded = false;
 
     public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
     public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
     public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-    public static void SetInt(string key, int value) => values[key] = value;
-    public static void SetFloat(string key, float value) => values[key] = value;
-    public static void SetString(string key, string value) => values[key] = value;
-    public static bool HasKey(string key) => values.ContainsKey(key);
-    public static void DeleteKey(string key) => values.Remove(key);
-    public static void DeleteAll() => values.Clear();
-    public static void Save() { }
-    static T Get<T>(string key, T defaultValue) => values.TryGetValue(key, out object value) && value is T t ? t : defaultValue;
+    public static void SetInt(string key, int value) => Loaded()[key] = value;
+    public static void SetFloat(string key, float value) => Loaded()[key] = value;
+    public static void SetString(string key, string value) => Loaded()[key] = value;
+    public static bool HasKey(string key) => Loaded().ContainsKey(key);
+    public static void DeleteKey(string key) => Loaded().Remove(key);
+    public static void DeleteAll() => Loaded().Clear();
+    static T Get<T>(string key, T defaultValue) => Loaded().TryGetValue(key, out object value) && value is T t ? t : defaultValue;
+
+    public static void Save()
+    {
+        if (file == null)
+            return;
+        List<string> lines = new List<string>();
+        foreach (KeyValuePair<string, object> pair in Loaded())
+            lines.Add((pair.Value is int ? "int" : pair.Value is float ? "float" : "string") + "\t" + pair.Key + "\t"
+                + Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
+        System.IO.File.WriteAllLines(file, lines);
+    }
+
+    static Dictionary<string, object> Loaded()
+    {
+        if (!loaded && file != null && System.IO.File.Exists(file))
+            foreach (string line in System.IO.File.ReadAllLines(file)) {
+                string[] parts = line.Split('\t', 3);
+                values[parts[1]] = parts[0] == "int" ? int.Parse(parts[2], CultureInfo.InvariantCulture)
+                    : parts[0] == "float" ? float.Parse(parts[2], CultureInfo.InvariantCulture) : (object)parts[2];
+            }
+        loaded = true;
+        return values;
+    }
 }
 
 public static class Screen
