@@ -355,11 +355,11 @@ public class AdvFootstepSystem : MonoBehaviour
     {
         bool ret = false;
         // The default clips are used when there is no band, no matching group, or the group has no
-        // move clips, even for jumps and landings.
+        // move clips; a jump or landing takes the default jump or landing clip.
         if (strideIndex < 0 || i == mapStrideToTextureGroups[strideIndex].textureGroups.Length ||
                   mapStrideToTextureGroups[strideIndex].textureGroups[i].moveClips.Length == 0)
         {
-            ret = PickAndPlay(defaultMoveClips, footSoundController);
+            ret = PickAndPlay(zDir == 0 ? defaultMoveClips : new AudioClip[] { zDir > 0 ? defaultJumpClip : defaultLandClip }, footSoundController);
         }
         else if (zDir == 0)
         {

@@ -101,10 +101,11 @@ public class Enemy : MonoBehaviour
                     {
                         st.StartAnimation(0);
                         // A wounded animal (damage above 0) resumes at 0.5 below its base speed,
-                        // but only when the base exceeds 0.9, so speed never drops to zero or
-                        // below.
+                        // but only when the base exceeds 0.9, else at its base speed, so speed
+                        // never drops to zero or below.
                         if (st.damage == 0) Speed = orSpeed;
                         else if (orSpeed > 0.9f) Speed = orSpeed - 0.5f;
+                        else Speed = orSpeed;
                     }
                 }
                 timethink = Random.Range(100, 300);

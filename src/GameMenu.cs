@@ -139,6 +139,12 @@ public class GameMenu : MonoBehaviour
 
 	}
 
+	// The loading screen kept through the load goes once the next scene has replaced this one.
+	void OnDestroy ()
+	{
+		Destroy (load.transform.parent.gameObject);
+	}
+
 	public int CountChildren (Transform pTransform)
 	{                                   
 		int count = 0;

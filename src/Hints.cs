@@ -23,10 +23,9 @@ public class Hints : MonoBehaviour {
 	
 	void Start()
 	{
-		// Range(0, 300) yields 0 to 299. 0 goes to the else branch, so hint 2 gets one extra value
-		// of the 300.
+		// Range(0, 300) yields 0 to 299, a hundred values for each hint.
 		int rand = Random.Range(0, 300);
-		if (rand > 0 && rand < 100)
+		if (rand >= 0 && rand < 100)
 		{
 		    rand = 0;
 		}

@@ -39,6 +39,12 @@ public class MainMenu : MonoBehaviour
         load.SetActive(false);
     }
 
+    // The loading screen kept through the load goes once the level has replaced the menu.
+    private void OnDestroy()
+    {
+        Destroy(load.transform.parent.gameObject);
+    }
+
     private void Start()
     {
         if (!AudioController.IsPlaying("Menu"))

@@ -31,7 +31,7 @@ public class TerrainCheck : MonoBehaviour
         {
             i = 4;
             rotT = 0;
-            if (Physics.Raycast(transf.position, transf.forward, 20) && hit.transform != transf) 
+            if (Physics.Raycast(transf.position, transf.forward, out hit, 20) && hit.transform != transf) 
             {
                 dir += hit.normal * 20;
                 rotT = hit.normal.x;

@@ -291,6 +291,7 @@ public class LevelTests : Play
 		Assert.True(GameMenu.counter);
 		Assert.Contains("Scene loaded: Level_1", Do("send GameMenu NextLevel\nwait 0.1"));
 		Assert.Contains("Scene loaded: MainMenu", Do("send GameMenu GoToMenu\nwait 0.1"));
+		Assert.Null(GameObject.Find("LevelLoadingScreen"));
 	}
 
 	[Fact]

@@ -60,9 +60,11 @@ public class MainMenuTests : Play, IDisposable
 	public void PlayShowsAHintAndLoadsTheLevel()
 	{
 		Start();
+		UILabel hint = Get<MainMenu>("MainMenu").load.GetComponent<Hints>().hintText;
 		string shown = Do("wait 0.1\nsend MainMenu GoToLevel\nwait 0.5");
 		Assert.Contains("Scene loaded: Level", shown);
-		Assert.Contains(Get<UILabel>("LoadingScreen/Loading/HintText").text, new[] {
+		Assert.Null(GameObject.Find("LoadingScreen"));
+		Assert.Contains(hint.text, new[] {
 			"By holding down SHIFT key, you will run faster, but only for a limited amount of time.",
 			"If your stamina bar has reach 0, wait for it to recharge and you will be able to run again.",
 			"Struggling with your weapons aim, reload speed or weight? Earn enough stars and you will get a better one: lighter, faster and reduced recoil." });

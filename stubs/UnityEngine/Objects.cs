@@ -201,6 +201,7 @@ public class Component : Object
     {
         destroyed = true;
         (this as MonoBehaviour)?.Wake();
+        if (this is MonoBehaviour mb && mb.awoken) Engine.Call(mb, "OnDestroy", null);
     }
 }
 
