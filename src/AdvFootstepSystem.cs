@@ -116,7 +116,7 @@ public class AdvFootstepSystem : MonoBehaviour
     void Start()
     {
         footController = new FootStepSoundController(transform,
-                                                        GetComponentsInChildren<AudioSource>() as AudioSource[]);
+                                                        GetComponentsInChildren<AudioSource>());
         playerLastPos = transform.position;
 
         charController = GetComponent(typeof(CharacterController)) as CharacterController;

@@ -386,13 +386,13 @@ public class GameMenu : MonoBehaviour
 			x += animalsTrScoreList [i];
 		}
 		// Mai multe animale =< 1/3
-		if (x >= totalAnimale - (int)(totalAnimale / 3)) {
+		if (x >= totalAnimale - totalAnimale / 3) {
 			if (hasTr) {
 				resultStars [0].SetActive (true);
 				SaveManager.SetLeveStar (1);
 			}
 			// Mai multe animale =< 2/3
-		} else if (x >= totalAnimale - (int)(totalAnimale / 3) * 2) {
+		} else if (x >= totalAnimale - (totalAnimale / 3) * 2) {
 			resultStars [0].SetActive (true);
 			if (hasTr) {
 				resultStars [1].SetActive (true);
