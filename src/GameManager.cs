@@ -543,7 +543,7 @@ class GameManager : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(1.5f);
 		
-		GameUtil.showAd("I");
+		GameUtil.showAd(GameUtil.SHOW_INTERSTITIAL);
 	}
 	
 	public IEnumerator WaitForRequest(WWW www)

@@ -284,7 +284,7 @@ public class GameMenu : MonoBehaviour
 				an.GetComponent<Status> ().Die ();
 			}
 
-		GameUtil.showAd ("I");
+		GameUtil.showAd (GameUtil.SHOW_INTERSTITIAL);
 
 	}
 
@@ -467,7 +467,7 @@ public class GameMenu : MonoBehaviour
 	public void GoToMenu ()
 	{
 		StartCoroutine (LoadLevelAsync ("MainMenu"));
-		GameUtil.showAd ("I");
+		GameUtil.showAd (GameUtil.SHOW_INTERSTITIAL);
 	}
 
 	public void PauseGame ()

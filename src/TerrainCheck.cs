@@ -22,7 +22,7 @@ public class TerrainCheck : MonoBehaviour
     {
         transf = transform;
         // AngleMax is entered in degrees and turned into radians here, e.g. 2 becomes about 0.035.
-        AngleMax = AngleMax * 3.1415927f / 180;
+        AngleMax = AngleMax * Mathf.PI / 180;
     }
 
     public Vector3 GetHit1(Vector3 dir)

@@ -130,6 +130,7 @@ public struct Quaternion
 public static class Mathf
 {
     public const float Infinity = float.PositiveInfinity;
+    public const float PI = (float)Math.PI;
 
     public static float Max(float a, float b) => Math.Max(a, b);
     public static float Sqrt(float f) => (float)Math.Sqrt(f);
