@@ -276,12 +276,12 @@ class GameManager : MonoBehaviour {
 			WWW call = new WWW(filepath);
 			yield return call;
 			if(call.error ==null){
-				StringReader url = new StringReader(call.text);
+				StringReader reader = new StringReader(call.text);
 				XmlDocument XMLFile = new XmlDocument();
 				// A null resolver stops the parser from fetching external DTDs or entities named
 				// in the downloaded text.
 				XMLFile.XmlResolver = null;
-				XMLFile.Load(url);
+				XMLFile.Load(reader);
 				// Yielding a non-wait object only pauses one frame before parsing the result.
 				yield return XMLFile;
 				ReadXML(XMLFile);
@@ -345,10 +345,10 @@ class GameManager : MonoBehaviour {
 			WWW call = new WWW(filepath);
 			yield return call;
 			if(call.error ==null){
-				StringReader url = new StringReader(call.text);
+				StringReader reader = new StringReader(call.text);
 				XmlDocument XMLFile = new XmlDocument();
 				XMLFile.XmlResolver = null;
-				XMLFile.Load(url);
+				XMLFile.Load(reader);
 				yield return XMLFile;
 				loadWebAds(XMLFile);
 			}

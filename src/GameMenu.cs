@@ -81,7 +81,7 @@ public class GameMenu : MonoBehaviour
 	float displayMinutes;   
 		
 	int CountDownSecondsOr;
-	float Timeleft;
+	float elapsedTime;
 
 	int lastThrophie = 0;
 
@@ -97,7 +97,7 @@ public class GameMenu : MonoBehaviour
 	
 	float pauseTime;
 	bool instr;
-	private AsyncOperation LoadingHangarOperation;
+	private AsyncOperation LoadingLevelOperation;
 
 	private static GameMenu myInstance = null;
 
@@ -219,9 +219,9 @@ public class GameMenu : MonoBehaviour
 			// Elapsed play time excludes pauses, because pauseTime holds resume minus pause
 			// moments once the game is running. Example: paused at 10 and resumed at 15 leaves
 			// pauseTime at -5, so 5 seconds are subtracted.
-			Timeleft = Time.time + pauseTime - startTime;
+			elapsedTime = Time.time + pauseTime - startTime;
 
-			restSeconds = CountDownSeconds - Timeleft;
+			restSeconds = CountDownSeconds - elapsedTime;
 			// Rounding up keeps "00:00" from showing while a fraction of a second remains.
 			// Example: 61.2 seconds left becomes 62, shown as 01:02.
 			roundedRestSeconds = Mathf.CeilToInt (restSeconds);               
@@ -549,11 +549,11 @@ public class GameMenu : MonoBehaviour
 		// "currentLevel" is a keyword that reloads the active scene instead of loading a scene by
 		// that name.
 		if (level.Equals ("currentLevel"))
-			LoadingHangarOperation = Application.LoadLevelAsync (Application.loadedLevel);
+			LoadingLevelOperation = Application.LoadLevelAsync (Application.loadedLevel);
 		else
-			LoadingHangarOperation = Application.LoadLevelAsync (level);
+			LoadingLevelOperation = Application.LoadLevelAsync (level);
 		
-		while (!LoadingHangarOperation.isDone) {
+		while (!LoadingLevelOperation.isDone) {
 			yield return null;	
 		}
 	}

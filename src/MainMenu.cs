@@ -27,7 +27,7 @@ public class MainMenu : MonoBehaviour
 	
 	private bool click = false;
 	
-	private AsyncOperation LoadingHangarOperation;
+	private AsyncOperation LoadingLevelOperation;
 
     private void Awake()
     {
@@ -89,9 +89,9 @@ public class MainMenu : MonoBehaviour
        
 		load.SetActive(true);
 		
-		LoadingHangarOperation = Application.LoadLevelAsync(level);
+		LoadingLevelOperation = Application.LoadLevelAsync(level);
 	
-        while (!LoadingHangarOperation.isDone)
+        while (!LoadingLevelOperation.isDone)
         {
             yield return null;
         }

@@ -40,7 +40,7 @@ public class Status : MonoBehaviour
         animNames[4].wrapMode = WrapMode.Once;
     }
 
-	private int s = 0;
+	private int kills = 0;
     private AS_ActionCamera actioncam;
 
     public void Start()
@@ -167,12 +167,12 @@ public class Status : MonoBehaviour
             if (dmg==1)
             {
                 GameMenu.Instance.SetGameScore(gameObject.name,1, scoreTime, true);
-                s++;
+                kills++;
             }
             else if (dmg==0)
             {
                 GameMenu.Instance.SetGameScore(gameObject.name, 1, scoreTime, false);
-                s++;
+                kills++;
             }
             StartCoroutine("Kill");
         }
