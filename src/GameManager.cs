@@ -171,9 +171,9 @@ class GameManager : MonoBehaviour {
 				GameMenu.Instance.sky.SetActive(false);
 				mainCamera.clearFlags = CameraClearFlags.Skybox;
 				RenderSettings.fog = false;
-				Terrain.activeTerrain.heightmapPixelError = (110 - ((22) * (q)));
-				Terrain.activeTerrain.basemapDistance = (160 + ((20) * (q)));
-				mainCamera.farClipPlane = (160 + ((20) * (q)));
+				Terrain.activeTerrain.heightmapPixelError = 110 - 22 * q;
+				Terrain.activeTerrain.basemapDistance = 160 + 20 * q;
+				mainCamera.farClipPlane = 160 + 20 * q;
         	}
         }
         else if (q==5) {
@@ -194,9 +194,9 @@ class GameManager : MonoBehaviour {
 				GameMenu.Instance.sky.SetActive(false);
 				mainCamera.clearFlags = CameraClearFlags.Skybox;
 				RenderSettings.fog = false;
-				Terrain.activeTerrain.heightmapPixelError = (110 - ((22) * (q)));
-				Terrain.activeTerrain.basemapDistance = (160 + ((20) * (q)));
-				mainCamera.farClipPlane = (160 + ((20) * (q)));
+				Terrain.activeTerrain.heightmapPixelError = 110 - 22 * q;
+				Terrain.activeTerrain.basemapDistance = 160 + 20 * q;
+				mainCamera.farClipPlane = 160 + 20 * q;
 			}
         }
     }

@@ -13,7 +13,7 @@ public class LockSenzorReset : MonoBehaviour
 
     void Start()
     {
-        rot = transform.parent.transform.eulerAngles;
+        rot = transform.parent.eulerAngles;
         rot.y += 90;
         pl = GameObject.Find("Player").transform;
     }
