@@ -10,24 +10,21 @@ public class AnimationState
 {
     public string name { get; internal set; }
     public AnimationClip clip { get; internal set; }
-    public float length => clip ? clip.length : 0f;
 }
 
-// Clips by name; Play prints and keeps the playing clip.
+// Clips by name; Play prints the clip.
 public class Animation : Behaviour
 {
     Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-    AnimationState playing;
 
     public void AddClip(AnimationClip clip, string newName) => states[newName] = new AnimationState { name = newName, clip = clip };
     public AnimationState this[string name] => states.TryGetValue(name, out AnimationState state) ? state : null;
-    public void Stop() => playing = null;
+    public void Stop() { }
 
     public bool Play(string animation)
     {
         if (this[animation] == null)
             return false;
-        playing = this[animation];
         Engine.Print("Animation: " + gameObject.name + " plays " + animation);
         return true;
     }
